@@ -28,7 +28,7 @@ public class BikeCamera : MonoBehaviour
 
 	private void Update()
 	{
-		BikeControl component = target.GetComponent<BikeControl>();
+		BikeControlMobile component = target.GetComponent<BikeControlMobile>();
 		// Field of view widens with speed. 150 gives 75, and from 300 up it is capped at 90.
 		base.camera.fieldOfView = Mathf.Clamp(component.speed / 10f + 60f, 60f, 90f);
 		if (component.curTorque == component.bikeSetting.shiftPower)

@@ -5,7 +5,7 @@ public class LevelLoader : MonoBehaviour {
 
     public GameObject terrain;
     public Rigidbody motorbike;
-    public BikeCameraMobile cameraMobile;
+    public BikeCamera cameraMobile;
     public Texture2D loadingTexture;
     public GUITexture loadingTextureGUI;
     public Texture2D loadingBar;
