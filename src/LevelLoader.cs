@@ -98,6 +98,7 @@ public class LevelLoader : MonoBehaviour {
     }
 
     private void _CompleteLoad() {
+        loadComplete = true;
         motorbike.isKinematic = false;
         cameraMobile.enabled = true;
         StartCoroutine(DelayedStart());

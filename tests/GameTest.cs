@@ -11,6 +11,11 @@ public abstract class GameTest {
         foreach (string command in commands) Host.Run(command);
     }
 
+    // From the menu to the island, past its loading screen.
+    protected static void PlayIsland() {
+        Run("wait 0.1", "tap 555 550", "wait 0.1", "tap 698 432", "wait 2");
+    }
+
     protected static bool Drawn(string start) { return Engine.drawn.Any(line => line.StartsWith(start)); }
 
     protected static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
