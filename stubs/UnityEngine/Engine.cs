@@ -42,6 +42,7 @@ namespace UnityEngine {
             foreach (GameObject o in objects.ToList()) o.Remove(true);
             coroutines.Clear();
             touching.Clear();
+            holds.Clear();
             PlayerPrefs.prefs.Clear();
             log.Clear();
             quit = false;
