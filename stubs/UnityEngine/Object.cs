@@ -66,7 +66,6 @@ namespace UnityEngine {
         internal bool kept;
         public int layer;
         public Transform transform { get; private set; }
-        public GameObject gameObject { get { return this; } }
 
         public GameObject(string name = "GameObject") {
             this.name = name;
