@@ -85,6 +85,8 @@ public static class Host {
         main.disabledImage = Art("disabledImage", 508, 304);
         main.disabledSound = Art("disabledSound", 410, 100);
         main.quitImage = Art("quitImage", 690, 720);
+        main.defStyle = new GUIStyle();
+        main.disStyle = new GUIStyle();
         main.mainMenuImageGUI = Image(main.mainMenuImage);
         main.stageSelectImageGUI = Image(main.stageSelectImage);
         new GameObject("Analytics").AddComponent<DontDestroyAnalytics>();
