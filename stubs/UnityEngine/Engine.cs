@@ -66,7 +66,7 @@ namespace UnityEngine {
 
         static void Each(string method, params object[] args) {
             foreach (MonoBehaviour b in All<MonoBehaviour>()) {
-                if (b.enabled && !b.destroyed) b.Call(method, args);
+                if (b.enabled) b.Call(method, args);
             }
         }
 
