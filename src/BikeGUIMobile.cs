@@ -187,6 +187,7 @@ public class BikeGUIMobile : MonoBehaviour
 					Application.LoadLevel("Main_Menu");
 				}
 				GUI.EndGroup();
+				pauseTime = Time.time - secondOffset;
 			}
 			else if (isGameOver)
 			{
@@ -242,6 +243,8 @@ public class BikeGUIMobile : MonoBehaviour
 		{
 			isPause = true;
 			totalTime = Time.time - offSetTime;
+			secondOffset = Time.time;
+			pauseTime = 0f;
 			AdMobController.PlaceAd();
 		}
 		else if (Time.time - offSetTime - accumulatedTime > timeLimit)

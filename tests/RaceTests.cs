@@ -97,6 +97,9 @@ public class RaceTests : GameTest {
         Run("wait 10");
         Assert.True(Drawn("Box \"completeImage\" (615, 180, 690, 720)"));
         Assert.Contains("AdMob: PlaceAd", Engine.log);
+        float done = Clock();
+        Run("wait 1");
+        Assert.Equal(done, Clock());
         Run("tap 960 740", "wait 0.2", "tap 555 550", "wait 0.1");
         Assert.True(Drawn("Button \"\" (1010, 280, 508, 304)"));
     }
