@@ -71,8 +71,8 @@ public class CheckpointControl : MonoBehaviour {
 
     void OnTriggerEnter(Collider other) {
         // Only the bike's hierarchy counts, and only while this checkpoint is the expected next
-        // one.
-        if( other.transform.root.name.Contains("Motorbike") && mIAmNext ) {
+        // one and has not been passed yet.
+        if( other.transform.root.name.Contains("Motorbike") && mIAmNext && checkpointID > sCurrID ) {
             lastCheckpoint = this.transform;
             sCurrID = checkpointID;
             IsFinish = isFinish;
