@@ -28,17 +28,17 @@ public class BikeCamera : MonoBehaviour
 
 	private void Update()
 	{
-		BikeControlMobile component = target.GetComponent<BikeControlMobile>();
+		BikeControlMobile bike = target.GetComponent<BikeControlMobile>();
 		// Field of view widens with speed. 150 gives 75, and from 300 up it is capped at 90.
-		base.camera.fieldOfView = Mathf.Clamp(component.speed / 10f + 60f, 60f, 90f);
-		if (component.curTorque == component.bikeSetting.shiftPower)
+		camera.fieldOfView = Mathf.Clamp(bike.speed / 10f + 60f, 60f, 90f);
+		if (bike.curTorque == bike.bikeSetting.shiftPower)
 		{
 			// Blur ramps up five times faster than it fades while torque equals shiftPower.
-			base.transform.GetComponent<MotionBlur>().blurAmount = Mathf.Lerp(base.transform.GetComponent<MotionBlur>().blurAmount, 1f, Time.deltaTime * 5f);
+			transform.GetComponent<MotionBlur>().blurAmount = Mathf.Lerp(transform.GetComponent<MotionBlur>().blurAmount, 1f, Time.deltaTime * 5f);
 		}
 		else
 		{
-			base.transform.GetComponent<MotionBlur>().blurAmount = Mathf.Lerp(base.transform.GetComponent<MotionBlur>().blurAmount, 0f, Time.deltaTime);
+			transform.GetComponent<MotionBlur>().blurAmount = Mathf.Lerp(transform.GetComponent<MotionBlur>().blurAmount, 0f, Time.deltaTime);
 		}
 		if (Input.GetKeyDown(KeyCode.C))
 		{
@@ -52,7 +52,7 @@ public class BikeCamera : MonoBehaviour
 		}
 		if (Switch == 0)
 		{
-			if (component.currentGear == 0 && component.speed > 2f)
+			if (bike.currentGear == 0 && bike.speed > 2f)
 			{
 				// Reversing in gear 0 turns the camera around to face the bike's rear.
 				backAngle = 180f;
@@ -61,25 +61,25 @@ public class BikeCamera : MonoBehaviour
 			{
 				backAngle = 0f;
 			}
-			float a = Mathf.SmoothDampAngle(base.transform.eulerAngles.y, target.eulerAngles.y + backAngle, ref yVelocity, smooth);
-			base.transform.eulerAngles = new Vector3(Angle, a, 0f);
-			Vector3 direction = base.transform.rotation * -Vector3.forward;
+			float yAngle = Mathf.SmoothDampAngle(transform.eulerAngles.y, target.eulerAngles.y + backAngle, ref yVelocity, smooth);
+			transform.eulerAngles = new Vector3(Angle, yAngle, 0f);
+			Vector3 direction = transform.rotation * -Vector3.forward;
 			// The ray starts haight above the target. A hit pulls the camera in so geometry on
 			// lineOfSightMask stays behind it.
-			float b = AdjustLineOfSight(target.position + new Vector3(0f, haight, 0f), direction);
-			base.transform.position = target.position + new Vector3(0f, haight, 0f) + direction * b;
+			float sightDistance = AdjustLineOfSight(target.position + new Vector3(0f, haight, 0f), direction);
+			transform.position = target.position + new Vector3(0f, haight, 0f) + direction * sightDistance;
 		}
 		else
 		{
-			base.transform.position = cameraSwitchView[Switch - 1].position;
-			base.transform.rotation = Quaternion.Lerp(base.transform.rotation, cameraSwitchView[Switch - 1].rotation, Time.deltaTime * 10f);
+			transform.position = cameraSwitchView[Switch - 1].position;
+			transform.rotation = Quaternion.Lerp(transform.rotation, cameraSwitchView[Switch - 1].rotation, Time.deltaTime * 10f);
 		}
 	}
 
-	private float AdjustLineOfSight(Vector3 target, Vector3 direction)
+	private float AdjustLineOfSight(Vector3 origin, Vector3 direction)
 	{
 		RaycastHit hitInfo;
-		if (Physics.Raycast(target, direction, out hitInfo, distance, lineOfSightMask.value))
+		if (Physics.Raycast(origin, direction, out hitInfo, distance, lineOfSightMask.value))
 		{
 			return hitInfo.distance;
 		}
