@@ -40,9 +40,9 @@ public class BikeGUIMobile : MonoBehaviour
 
 	public Texture2D completeImage;
 
-	private int gearst;
+	private int gear;
 
-	private float thisAngle = -150f;
+	private float needleAngle = -150f;
 
 	private float secondOffset;
 
@@ -83,17 +83,17 @@ public class BikeGUIMobile : MonoBehaviour
 	private void Start()
 	{
 		offSetTime = Time.time;
-		accelRect = new Rect((float)(Screen.width - 170), (float)(Screen.height - 200), 150f, 150f);
-		breakRect = new Rect(20f, (float)(Screen.height - 200), 150f, 150f);
-		shiftRect = new Rect(20f, (float)(Screen.height - 370), 150f, 150f);
+		accelRect = new Rect(Screen.width - 170, Screen.height - 200, 150f, 150f);
+		breakRect = new Rect(20f, Screen.height - 200, 150f, 150f);
+		shiftRect = new Rect(20f, Screen.height - 370, 150f, 150f);
 		timeScale = Time.timeScale;
 		// Shrinks the pause art in 0.2 steps until it fits the screen height. For example, a
 		// 900-pixel image on a 720-pixel screen stops at 0.8, which gives exactly 720.
-		while ((float)pauseImage.height * floatFactorPause > (float)Screen.height)
+		while (pauseImage.height * floatFactorPause > Screen.height)
 		{
 			floatFactorPause -= 0.2f;
 		}
-		pauseRect = new Rect(((float)Screen.width - (float)pauseImage.width * floatFactorPause) * 0.5f, ((float)Screen.height - (float)pauseImage.height * floatFactorPause) * 0.5f, (float)pauseImage.width * floatFactorPause, (float)pauseImage.height * floatFactorPause);
+		pauseRect = new Rect((Screen.width - pauseImage.width * floatFactorPause) * 0.5f, (Screen.height - pauseImage.height * floatFactorPause) * 0.5f, pauseImage.width * floatFactorPause, pauseImage.height * floatFactorPause);
 		AdMobController.EndBanner();
 	}
 
@@ -105,32 +105,32 @@ public class BikeGUIMobile : MonoBehaviour
 		}
 		if (BikeScript == null)
 		{
-			BikeScript = base.transform.GetComponent<BikeControlMobile>();
+			BikeScript = transform.GetComponent<BikeControlMobile>();
 		}
-		gearst = BikeScript.currentGear;
+		gear = BikeScript.currentGear;
 		// This maps RPM onto the needle angle. 1000 RPM gives -125 degrees, and anything from 5300
 		// RPM up is clamped to 90.
-		thisAngle = BikeScript.motorRPM / 20f - 175f;
-		thisAngle = Mathf.Clamp(thisAngle, -180f, 90f);
+		needleAngle = BikeScript.motorRPM / 20f - 175f;
+		needleAngle = Mathf.Clamp(needleAngle, -180f, 90f);
 		GUI.color = new Color(1f, 1f, 1f, 0.5f);
-		GUI.DrawTexture(new Rect((float)(Screen.width - 350), 15f, 148f, 50f), shiftGUI);
+		GUI.DrawTexture(new Rect(Screen.width - 350, 15f, 148f, 50f), shiftGUI);
 		GUI.color = Color.white;
 		// The bar width is powerShift itself, measured in pixels.
-		GUI.DrawTexture(new Rect((float)(Screen.width - 314), 36f, BikeScript.powerShift, 25f), barShiftGUI);
-		GUI.BeginGroup(new Rect((float)(Screen.width - 260), -16f, 800f, 600f));
+		GUI.DrawTexture(new Rect(Screen.width - 314, 36f, BikeScript.powerShift, 25f), barShiftGUI);
+		GUI.BeginGroup(new Rect(Screen.width - 260, -16f, 800f, 600f));
 		GUI.Label(new Rect(16f, 16f, 250f, 250f), tachoMeter);
 		Matrix4x4 matrix = GUI.matrix;
 		Vector2 pivotPoint = new Vector2(141f, 141f);
-		GUIUtility.RotateAroundPivot(thisAngle, pivotPoint);
+		GUIUtility.RotateAroundPivot(needleAngle, pivotPoint);
 		GUI.DrawTexture(new Rect(16f, 16f, 250f, 250f), arrow);
 		GUI.matrix = matrix;
 		GUI.skin = TachometerSkin;
 		// A moving bike shows its gear in green. Moving in gear 0 shows "R", and standing still
 		// shows "N".
-		if (gearst > 0 && BikeScript.speed > 1f)
+		if (gear > 0 && BikeScript.speed > 1f)
 		{
 			GUI.color = Color.green;
-			GUI.Label(new Rect(175f, 185f, 250f, 250f), string.Empty + gearst);
+			GUI.Label(new Rect(175f, 185f, 250f, 250f), gear.ToString());
 		}
 		else if (BikeScript.speed > 1f)
 		{
@@ -195,7 +195,7 @@ public class BikeGUIMobile : MonoBehaviour
 				GUI.Box(new Rect(0f, 0f, pauseRect.width, pauseRect.height), gameOverImage);
 				if (GUI.Button(new Rect(132f * floatFactorPause, 268f * floatFactorPause, 426f * floatFactorPause, 110f * floatFactorPause), string.Empty))
 				{
-					AudioListener.volume = (float)(MainMenu.playSound ? 1 : 0);
+					AudioListener.volume = MainMenu.playSound ? 1 : 0;
 					StartCoroutine(DelayLoadLevel(Application.loadedLevelName));
 				}
 				if (GUI.Button(new Rect(132f * floatFactorPause, 507f * floatFactorPause, 426f * floatFactorPause, 110f * floatFactorPause), string.Empty))
@@ -215,7 +215,7 @@ public class BikeGUIMobile : MonoBehaviour
 					// The finished pause span is banked so both the countdown and the time-limit
 					// check skip it.
 					accumulatedTime += pauseTime;
-					AudioListener.volume = (float)(MainMenu.playSound ? 1 : 0);
+					AudioListener.volume = MainMenu.playSound ? 1 : 0;
 					Time.timeScale = timeScale;
 				}
 				if (GUI.Button(new Rect(140f * floatFactorPause, 375f * floatFactorPause, 412f * floatFactorPause, 110f * floatFactorPause), string.Empty))
@@ -225,14 +225,14 @@ public class BikeGUIMobile : MonoBehaviour
 				}
 				if (GUI.Button(new Rect(140f * floatFactorPause, 550f * floatFactorPause, 412f * floatFactorPause, 110f * floatFactorPause), string.Empty))
 				{
-					AudioListener.volume = (float)(MainMenu.playSound ? 1 : 0);
+					AudioListener.volume = MainMenu.playSound ? 1 : 0;
 					StartCoroutine(DelayLoadLevel("Main_Menu"));
 				}
 				GUI.EndGroup();
 				pauseTime = Time.time - secondOffset;
 				// At most one interstitial per pause, no sooner than 0.75 s after pausing.
 				// adLoaded is cleared on resume.
-				if (!adLoaded && (double)Time.time > (double)timeToCallAd && AdMobController.CanLoadIntersitial)
+				if (!adLoaded && Time.time > timeToCallAd && AdMobController.CanLoadIntersitial)
 				{
 					adLoaded = true;
 					AdMobController.PlaceAd();
@@ -285,16 +285,16 @@ public class BikeGUIMobile : MonoBehaviour
 	/// </summary>
 	private void SetComplete()
 	{
-		string text = Application.loadedLevelName;
-		if (text.Equals("island"))
+		string levelName = Application.loadedLevelName;
+		if (levelName.Equals("island"))
 		{
 			PlayerPrefs.SetInt("islandCompleted", 1);
 		}
-		else if (text.Equals("mountain"))
+		else if (levelName.Equals("mountain"))
 		{
 			PlayerPrefs.SetInt("mountainCompleted", 1);
 		}
-		else if (text.Equals("highway"))
+		else if (levelName.Equals("highway"))
 		{
 			PlayerPrefs.SetInt("highwayCompleted", 1);
 		}
