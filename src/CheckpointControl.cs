@@ -28,7 +28,7 @@ public class CheckpointControl : MonoBehaviour {
         sCurrID = 0;
         IsFinish = false;
 
-        origName = string.Copy(gameObject.name);
+        origName = gameObject.name;
         // Appending the ID gives each checkpoint a unique name that the Find call in Update relies
         // on.
         gameObject.name += checkpointID.ToString();
