@@ -30,9 +30,7 @@ public class RoadColliderMaker : MonoBehaviour {
         Vector3 aux = Vector3.zero;
         int[] tris = null;
         int[] newTris = null;
-        int index = 0;
         bool isLeft = startLeft;
-        System.Text.StringBuilder sb = new System.Text.StringBuilder();
         string childName = null;
         bool isFirst = true;
 
